@@ -1001,9 +1001,9 @@ namespace CommClientClassLibrary
                 for (int i = 0; i < bDatatemp.Length; i++)
                     bDatatemp[i] = bData[i + index];
 
-				strPFA=CommonClass.CurrentEnergyByteConvert62056(CommonClass.GetSubBytes(bDatatemp,0,8));
-				strPFB=CommonClass.CurrentEnergyByteConvert62056(CommonClass.GetSubBytes(bDatatemp,8,8));
-				strPFC=CommonClass.CurrentEnergyByteConvert62056(CommonClass.GetSubBytes(bDatatemp,16,8));
+				strPFA=CommonClass.CurrentEnergyByteConvert62056(CommonClass.GetSubBytes(bDatatemp,0,8))+"";
+				strPFB=CommonClass.CurrentEnergyByteConvert62056(CommonClass.GetSubBytes(bDatatemp,8,8))+"";
+				strPFC=CommonClass.CurrentEnergyByteConvert62056(CommonClass.GetSubBytes(bDatatemp,16,8))+"";
 				strPFTotal=CommonClass.CurrentEnergyByteConvert62056(CommonClass.GetSubBytes(bDatatemp,120,8))+"";
 
 				strkWA=CommonClass.CurrentEnergyByteConvert62056(CommonClass.GetSubBytes(bDatatemp,24,8))+" kW";

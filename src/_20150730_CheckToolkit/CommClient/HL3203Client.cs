@@ -1,6 +1,5 @@
 using System;
 
-using CommonFunc;
 using CommClientClassLibrary.Protocol;
 
 namespace CommClientClassLibrary
@@ -552,7 +551,7 @@ namespace CommClientClassLibrary
                          + CommonClass.GetStringFromByte(bData[wPos + 4])
                          + CommonClass.GetStringFromByte(bData[wPos + 3]);
 
-            MeterAddress = (int.Parse(MeterAddress)).ToString();
+            MeterAddress = (long.Parse(MeterAddress)).ToString();
 
             SerialPort = (int)bData[wPos + 9];
 

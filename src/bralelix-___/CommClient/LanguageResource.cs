@@ -35,10 +35,10 @@ namespace CommClientClassLibrary
 
         public string GetDirectory(string strFullName)
         {
-            int indexFile = strFullName.LastIndexOf("\\");
+            int indexFile = strFullName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
             int lengthFilename = strFullName.Length - indexFile;
 
-            return strFullName.Remove(indexFile, lengthFilename) + "\\";
+            return strFullName.Remove(indexFile, lengthFilename) + System.IO.Path.DirectorySeparatorChar;
         }
     }
 }
