@@ -10,6 +10,11 @@ namespace CommClientExample
     {
         static void Main(string[] args)
         {
+            if (args.Length < 1)
+            {
+                Console.WriteLine("Usage: CommClientExample <address> [\"reply bytes in hex\"]");
+                return;
+            }
             string strAddress = args[0];
             LanguageResource res = new LanguageResource(typeof(Program).Assembly.Location, 2);
             HL3203Client client = new HL3203Client(strAddress, "127.0.0.1", 8000, res);

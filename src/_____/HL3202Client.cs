@@ -467,7 +467,7 @@ namespace CommClientClassLibrary
                             passdata[i - index - 2] = bData[i];
                         }
                         strPassword = GetPEAPassword(passdata);
-                        index += 43;
+                        index += 42;
                         break;
 					default:
 						index++;
@@ -1356,7 +1356,7 @@ namespace CommClientClassLibrary
 					case 0xB641:
 					case 0xB642:
 					case 0xB643:
-                        dValue = double.Parse(CommonClass.GetStringFromByte(bData[index + 2])) + double.Parse(CommonClass.GetStringFromByte(bData[index + 3])) * 256d;
+                        dValue = double.Parse(CommonClass.GetStringFromByte(bData[index + 2])) * 0.01 + double.Parse(CommonClass.GetStringFromByte(bData[index + 3]));
 						index+=2+2;
 						if(strData.Trim().Length > 0) strData+=";";							
 						strData+=dValue+" kvar";
@@ -1415,7 +1415,7 @@ namespace CommClientClassLibrary
 			index=21;
 			int iValue=bData[index];
 
-			strResult=res.GetRes(177);
+			if(bSuccess) strResult=res.GetRes(177);
 
 			return new ReadPowerParameter(bSuccess,iValue,strResult);
 		}
@@ -1554,7 +1554,7 @@ namespace CommClientClassLibrary
 				}
 			}
 
-			strResult=res.GetRes(177);
+			if(bSuccess) strResult=res.GetRes(177);
 
             return new ReadStopPowerParameter(bSuccess, iHour, iMinute, iValue1, iValue2, iValue3, iValue4, strResult);
 		}

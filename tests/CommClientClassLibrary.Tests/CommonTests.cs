@@ -37,6 +37,10 @@ namespace CommClientClassLibrary.Tests
             Assert.Equal(-1, new ProtocolHL("1234").ParseFrame(Bytes("66 02 00 02 00 68 14"), new byte[2]));
             Assert.Equal(-1, new ProtocolHL("1234").ParseFrame(Bytes("68 02 00 02 00"), new byte[2]));
             Assert.Null(new ProtocolHL("1234567890123").MakeFrame(Bytes("AA")));
+
+            //帧不完整，或帧长超过数据缓冲区
+            Assert.Equal(-1, new ProtocolHL("1234").ParseFrame(Bytes("66 02 00 02 00 66 14 34 12 00 00 00 00 02 AA"), new byte[2]));
+            Assert.Equal(-1, new ProtocolHL("1234").ParseFrame(Bytes("66 02 00 02 00 66 14 34 12 00 00 00 00 02 AA BB C1 17"), new byte[1]));
         }
 
         [Fact]
@@ -55,7 +59,7 @@ namespace CommClientClassLibrary.Tests
         [Fact]
         public void ConversionHelpers()
         {
-            Assert.Equal((0x12, 0x05, 0x00), (CommonClass.ConvertAscciiToByte("12"), CommonClass.ConvertAscciiToByte("5"), CommonClass.ConvertAscciiToByte("123")));
+            Assert.Equal((0x12, 0x05, 0x00, 0xAF), (CommonClass.ConvertAscciiToByte("12"), CommonClass.ConvertAscciiToByte("5"), CommonClass.ConvertAscciiToByte("123"), CommonClass.ConvertAscciiToByte("AF")));
             Assert.Equal((0x1F, 0x0A, 0xAB), (CommonClass.GetByteForm16HexChar("1f"), CommonClass.GetByteForm16HexChar("A"), CommonClass.GetByteForm16HexChar("ABC")));
             Assert.Equal((0xFF, 0xFF), (CommonClass.GetByteForm16HexChar(null), CommonClass.GetByteForm16HexChar("")));
             Assert.Equal("AF", CommonClass.GetStringFromByte(0xAF));

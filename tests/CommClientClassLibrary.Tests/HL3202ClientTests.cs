@@ -70,10 +70,10 @@ namespace CommClientClassLibrary.Tests
             Assert.Equal("68 12 34 78 56 8D 21 68 01 2A 00 01 00 00 00 00 00 00 00 00 89 01 89 02 89 03 89 04 89 05 89 10 89 13 89 14 89 21 89 22 89 25 89 30 89 31 89 32 89 34 89 35 89 81 16",
                 Hex(client.prototolHL3202.MakeFrame_ReadMeterPara_Tai(ADDRESS, 0)));
 
-            //密码 "Z1"：每个字符4个字节，末字符在前；40字节密码区之后解析再跳过1个字节
-            string strPassword = "31 33 33 33 31 34 35 33" + string.Concat(Enumerable.Repeat(" FF", 32)) + " 00";
-            var meter = client.ExplainMeterReadParameter_Tai(0, Reply(Head("00") + "31 89 08 34 89 78 56 34 12 00 00 00 00 35 89 " + strPassword));
-            Assert.Equal((0, 8, "0000000012345678", "Z1"), (meter.iMeterIndex, meter.iDataBit, meter.strUserAccount, meter.strPassword));
+            //密码 "Z1"：每个字符4个字节，末字符在前；40字节密码区之后接着下一个数据单元
+            string strPassword = "31 33 33 33 31 34 35 33" + string.Concat(Enumerable.Repeat(" FF", 32));
+            var meter = client.ExplainMeterReadParameter_Tai(0, Reply(Head("00") + "31 89 08 34 89 78 56 34 12 00 00 00 00 35 89 " + strPassword + " 32 89 01"));
+            Assert.Equal((0, 8, "0000000012345678", "Z1", 1), (meter.iMeterIndex, meter.iDataBit, meter.strUserAccount, meter.strPassword, meter.iStopBit));
         }
 
         [Fact]
@@ -134,9 +134,9 @@ namespace CommClientClassLibrary.Tests
                 Hex(client.prototolHL3202.MakeFrame_ReadData(ADDRESS, 1)));
 
             var data = client.ExplainMeterReadData(Reply(Head("00")
-                + "10 90 50 34 12 00 10 A0 00 25 01 10 B0 51 22 10 12 11 B6 20 02 21 B6 50 01 50 B6 50 09"));
+                + "10 90 50 34 12 00 10 A0 00 25 01 10 B0 51 22 10 12 11 B6 20 02 21 B6 50 01 40 B6 50 01 50 B6 50 09"));
             Assert.Equal((true, "Normal reply"), (data.bSuccess, data.strResult));
-            Assert.Equal("1234.5 kWh;1.25 kW[" + DateTime.Now.Year + "-12-10 22:51:00];220 V;1.5 A;0.95", data.strValue);
+            Assert.Equal("1234.5 kWh;1.25 kW[" + DateTime.Now.Year + "-12-10 22:51:00];220 V;1.5 A;1.5 kvar;0.95", data.strValue);
         }
 
         [Fact]
@@ -145,6 +145,8 @@ namespace CommClientClassLibrary.Tests
             //端口1，9600波特，超时5，特征字68H，截取第14字节起128字节，预抄读命令 "/?!\r\n"
             Assert.Equal("68 12 34 78 56 0D 21 68 00 0C 00 81 05 68 0E 00 80 00 2F 3F 21 0D 0A 40 16",
                 Hex(client.prototolHL3202.MakeFrame_RelayCommand(ADDRESS, 1, 9600, 5, 0x68, 14, 128, Bytes("2F 3F 21 0D 0A"))));
+            //表中没有的波特率：只有端口位
+            Assert.Equal(0x01, client.prototolHL3202.MakeFrame_RelayCommand(ADDRESS, 1, 19200, 5, 0x68, 14, 128, Bytes("2F"))[11]);
 
             //220.0f 与 50.0f、0.5f 与 1.5f 的IEEE754字节，低字节在前
             var instant = client.ExplainMeterReadData(Relay62056("00", (0, "00005C43"), (15, "00004842")), 4);
@@ -196,8 +198,8 @@ namespace CommClientClassLibrary.Tests
         public void PEAPasswordNotDecoded()
         {
             //全为填充字节，或有效长度不是4的倍数，密码为空
-            string strEmpty = string.Concat(Enumerable.Repeat(" FF", 40)) + " 00";
-            string strOdd = "31 33 33" + string.Concat(Enumerable.Repeat(" 00", 37)) + " 00";
+            string strEmpty = string.Concat(Enumerable.Repeat(" FF", 40));
+            string strOdd = "31 33 33" + string.Concat(Enumerable.Repeat(" 00", 37));
             Assert.Equal("", client.ExplainMeterReadParameter_Tai(0, Reply(Head("00") + "35 89" + strEmpty)).strPassword);
             Assert.Equal("", client.ExplainMeterReadParameter_Tai(0, Reply(Head("00") + "35 89 " + strOdd)).strPassword);
         }

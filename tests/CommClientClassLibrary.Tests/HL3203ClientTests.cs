@@ -60,7 +60,7 @@ namespace CommClientClassLibrary.Tests
                 Hex(client.prototolHL3203.SearchMeterParameter(ADDRESS, "123456")));
 
             //表地址 123456789012 超出 int 范围
-            var meter = client.ExplainMeterReadParameter(Reply("68 1A 1A 68 00 12 34 03 00 0B 30 10 00 03 2C 01 12 90 78 56 34 12 02 01 24 00 00 00 DC 00 0F 00"));
+            var meter = client.ExplainMeterReadParameter(Reply("68 1A 1A 68 08 12 34 03 00 05 30 10 00 03 2C 01 12 90 78 56 34 12 02 01 24 00 00 00 DC 00 0F 00"));
             Assert.Equal((true, 3, 300, "123456789012"), (meter.bSuccess, meter.PhaseType, meter.DeviceNO, meter.MeterAddress));
             Assert.Equal((2, 1, 2400, 1, "搜索成功"), (meter.SerialPort, meter.ProtocolType, meter.BandRate, meter.CommResult, meter.SearchResult));
             Assert.Equal((220, 1.5), (meter.Volt, meter.Current));
@@ -79,6 +79,10 @@ namespace CommClientClassLibrary.Tests
             //电能按二进制读取：00H 01H 10H . 50
             var data = client.ExplainMeterReadData(Reply("68 1B 1B 68 08 12 34 06 82 05 10 30 00 01 12 68 12 90 78 56 34 12 68 81 06 43 C3 65 43 34 33 00 16"));
             Assert.Equal((true, "Normal reply", "272.5"), (data.bSuccess, data.strResult, data.strkWhTotal));
+
+            //单项9020为反向有功总电能，与块读902F一致
+            data = client.ExplainMeterReadData(Reply("68 1B 1B 68 08 12 34 06 82 05 10 30 00 01 12 68 12 90 78 56 34 12 68 81 06 53 C3 65 43 34 33 00 16"));
+            Assert.Equal(("272.5", ""), (data.strRekWhTotal, data.strkvarhTotal));
         }
 
         [Fact]

@@ -506,7 +506,7 @@ namespace CommClientClassLibrary
             //成功标志
             bool bSuccess = false;
 
-            bSuccess = (bData[4] == 0 && bData[9] == (byte)11) ? true : false;
+            bSuccess = (bData[4] == 8 && bData[9] == (byte)5) ? true : false;
 
             //相别
             int PhaseType =-1;
@@ -834,31 +834,31 @@ namespace CommClientClassLibrary
                     
                     break;
                 //组合无功总电能
-                case 0x9020:
+                case 0x9110:
                     dValue = (bDataField[15] - 0x33) * 256 * 256 + (bDataField[14] - 0x33) * 256
                         + (bDataField[13] - 0x33) + (bDataField[12] - 0x33) * 0.01;
                     strkvarhTotal = dValue.ToString();
                     
                     break;
-                case 0x9021:
+                case 0x9111:
                     dValue = (bDataField[15] - 0x33) * 256 * 256 + (bDataField[14] - 0x33) * 256
                         + (bDataField[13] - 0x33) + (bDataField[12] - 0x33) * 0.01;
                     strkvarhTop = dValue.ToString();
                     
                     break;
-                case 0x9022:
+                case 0x9112:
                     dValue = (bDataField[15] - 0x33) * 256 * 256 + (bDataField[14] - 0x33) * 256
                         + (bDataField[13] - 0x33) + (bDataField[12] - 0x33) * 0.01;
                     strkvarhPeak = dValue.ToString();
                     
                     break;
-                case 0x9023:
+                case 0x9113:
                     dValue = (bDataField[15] - 0x33) * 256 * 256 + (bDataField[14] - 0x33) * 256
                         + (bDataField[13] - 0x33) + (bDataField[12] - 0x33) * 0.01;
                     strkvarhFlat = dValue.ToString();
                     
                     break;
-                case 0x9024:
+                case 0x9114:
                     dValue = (bDataField[15] - 0x33) * 256 * 256 + (bDataField[14] - 0x33) * 256
                             + (bDataField[13] - 0x33) + (bDataField[12] - 0x33) * 0.01;
                     strkvarhValley = dValue.ToString();
@@ -866,31 +866,31 @@ namespace CommClientClassLibrary
                     break;
 
                 //反向有功总电能
-                case 0x9110:
+                case 0x9020:
                     dValue = (bDataField[15] - 0x33) * 256 * 256 + (bDataField[14] - 0x33) * 256
                         + (bDataField[13] - 0x33) + (bDataField[12] - 0x33) * 0.01;
                     strRekWhTotal = dValue.ToString();
                     
                     break;
-                case 0x9111:
+                case 0x9021:
                     dValue = (bDataField[15] - 0x33) * 256 * 256 + (bDataField[14] - 0x33) * 256
                         + (bDataField[13] - 0x33) + (bDataField[12] - 0x33) * 0.01;
                     strRekWhTop = dValue.ToString();
                     
                     break;
-                case 0x9112:
+                case 0x9022:
                     dValue = (bDataField[15] - 0x33) * 256 * 256 + (bDataField[14] - 0x33) * 256
                         + (bDataField[13] - 0x33) + (bDataField[12] - 0x33) * 0.01;
                     strRekWhPeak = dValue.ToString();
                     
                     break;
-                case 0x9113:
+                case 0x9023:
                     dValue = (bDataField[15] - 0x33) * 256 * 256 + (bDataField[14] - 0x33) * 256
                         + (bDataField[13] - 0x33) + (bDataField[12] - 0x33) * 0.01;
                     strRekWhFlat = dValue.ToString();
                     
                     break;
-                case 0x9114:
+                case 0x9024:
                     dValue = (bDataField[15] - 0x33) * 256 * 256 + (bDataField[14] - 0x33) * 256
                             + (bDataField[13] - 0x33) + (bDataField[12] - 0x33) * 0.01;
                     strRekWhValley = dValue.ToString();

@@ -36,6 +36,7 @@ namespace CommClientClassLibrary
         public string GetDirectory(string strFullName)
         {
             int indexFile = strFullName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
+            if (indexFile < 0) return "";//只有文件名：当前目录
             int lengthFilename = strFullName.Length - indexFile;
 
             return strFullName.Remove(indexFile, lengthFilename) + System.IO.Path.DirectorySeparatorChar;

@@ -661,13 +661,15 @@ namespace CommClientClassLibrary.Protocol
             byte[] Bytes = { 0x04, 0x08, 0x10, 0x20, 0x40, 0x80 };
 
             int index;
-            for (index = 0; index < 9; index++)
+            for (index = 0; index < Rates.Length; index++)
             {
                 if (Rates[index] == Rate)
                 {
                     break;
                 }
             }
+            //表中没有的波特率：不设波特率位，只有端口
+            if (index == Rates.Length) return (byte)Port;
 
             Bytes[index] += (byte)(Port);
 

@@ -18,7 +18,7 @@ namespace CommClientClassLibrary
             if (strAsccii.Length == 1) strAsccii = "0" + strAsccii;
             Byte buf = 0;
             int len = strAsccii.Length;
-            buf += (byte)((int.Parse(strAsccii.Substring(0, 1))) * 16 + (int.Parse(strAsccii.Substring(1,1))));
+            buf += (byte)((Convert.ToInt32(strAsccii.Substring(0, 1), 16)) * 16 + (Convert.ToInt32(strAsccii.Substring(1,1), 16)));
             return buf;
         }
 

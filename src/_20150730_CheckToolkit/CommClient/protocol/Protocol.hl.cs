@@ -128,6 +128,9 @@ namespace CommClientClassLibrary.Protocol
             //帧长
             int iFrameLen = SendData[iHNum + 1] + SendData[iHNum + 2] * 256;
 
+            //帧不完整或缓冲区不足返回
+            if (iHNum + 15 + iFrameLen > SendData.Length || iFrameLen > Data.Length) return -1;
+
             iHNum = iHNum + 15;
 
             for (int i = 0; i < iFrameLen; i++) Data[i] = SendData[iHNum + i];
